@@ -166,7 +166,16 @@ namespace SharpLightReporting
                 sheet.InsertRow(row + 1 + rows, rows * (count - 1));
                 // Cells[] hands out one shared range, so the copies are its offsets
                 ExcelRangeBase block = sheet.Cells[row + 1, 1, row + rows, sheet.Dimension.End.Column];
-                List<string> merges = new List<string>(sheet.MergedCells);
+                // Copy leaves the block's merged cells behind, so they are merged again in each copy
+                List<string> merges = new List<string>();
+                foreach (string merge in sheet.MergedCells)
+                {
+                    ExcelAddress address = new ExcelAddress(merge);
+                    if (address.Start.Row > row && address.End.Row <= row + rows)
+                    {
+                        merges.Add(merge);
+                    }
+                }
                 for (int copy = 1; copy < count; copy++)
                 {
                     block.Copy(block.Offset(copy * rows, 0));
@@ -174,14 +183,9 @@ namespace SharpLightReporting
                     {
                         sheet.Row(row + i + copy * rows).Height = sheet.Row(row + i).Height;
                     }
-                    // Copy leaves the block's merged cells behind
                     foreach (string merge in merges)
                     {
-                        ExcelAddress address = new ExcelAddress(merge);
-                        if (address.Start.Row > row && address.End.Row <= row + rows)
-                        {
-                            sheet.Cells[merge].Offset(copy * rows, 0).Merge = true;
-                        }
+                        sheet.Cells[merge].Offset(copy * rows, 0).Merge = true;
                     }
                 }
             }
