@@ -148,10 +148,11 @@ namespace SharpLightReportingSamples
 
                 BarCodeGenerator bcg = new BarCodeGenerator(settings);
 
-                Image img = bcg.GenerateImage();
-
-                //Image to byte array
-                return imageToByteArray(img);
+                //Image to byte array; the image is released once its bytes are taken
+                using (Image img = bcg.GenerateImage())
+                {
+                    return imageToByteArray(img);
+                }
             }
         }
 

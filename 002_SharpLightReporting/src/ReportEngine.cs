@@ -57,6 +57,8 @@ namespace SharpLightReporting
                     {
                         sheet.Drawings.AddPicture("Picture" + (sheet.Drawings.Count + 1), picture.ValueA)
                             .SetPosition(picture.ValueB.Row - 1, 0, picture.ValueB.Column - 1, 0);
+                        // EPPlus has taken the picture's bytes, so the image is released
+                        picture.ValueA.Dispose();
                     }
                 }
                 package.SaveAs(new FileInfo(destinationFile));
