@@ -41,11 +41,8 @@ namespace SharpLightReportingSamples
 
         private void engine_NotifyReportLogEvent(string log)
         {
-            
-            {
-                // Every engine message gets its own modal box, which blocks until it is dismissed.
-                MessageBox.Show(log);
-            }
+            // Every engine message gets its own modal box, which blocks until it is dismissed.
+            MessageBox.Show(log);
         }
 
         private void button_Catalog_Click(object sender, EventArgs e)
